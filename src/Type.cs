@@ -1,0 +1,4 @@
+/// <summary>
+/// Which option a sound follows: the music or the sound effects.
+/// </summary>
+public enum Type { MUSIC, EFFECT }

@@ -1,0 +1,36 @@
+// Stand-in for the AdMob plug-in's manager: a banner whose state can be read, and the device's version.
+using System;
+using UnityEngine;
+
+public class AdMobManager : MonoBehaviour {
+
+	private static AdMobManager mInstance = null;
+
+	public static AdMobManager instance { get { return mInstance; } }
+
+	public int deviceVersion = Environment.OSVersion.Version.Major;
+	public bool bannerVisible;
+	public int refreshes;
+
+	// Like AchievementManager, one instance is kept across scenes.
+	void Awake () {
+		if (mInstance == null) {
+			mInstance = this;
+			DontDestroyOnLoad (this.gameObject);
+		} else {
+			Destroy (this.gameObject);
+		}
+	}
+
+	public void refresh () {
+		refreshes++;
+	}
+
+	public void show () {
+		bannerVisible = true;
+	}
+
+	public void hide () {
+		bannerVisible = false;
+	}
+}
