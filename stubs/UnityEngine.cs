@@ -107,7 +107,7 @@ namespace UnityEngine {
 
 	public class MonoBehaviour : Component {
 		internal bool awoken, started;
-		private List<KeyValuePair<IEnumerator, float>> routines = new List<KeyValuePair<IEnumerator, float>> ();
+		private List<Tuple<IEnumerator, float, int>> routines = new List<Tuple<IEnumerator, float, int>> ();
 
 		internal bool Call (string methodName, object value) {
 			MethodInfo m = GetType ().GetMethod (methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
@@ -130,15 +130,15 @@ namespace UnityEngine {
 		private void Resume (IEnumerator routine) {
 			if (routine.MoveNext ()) {
 				WaitForSeconds wait = routine.Current as WaitForSeconds;
-				routines.Add (new KeyValuePair<IEnumerator, float> (routine, wait == null ? Time.time + Time.deltaTime / 2 : Time.time + wait.seconds));
+				routines.Add (Tuple.Create (routine, wait == null ? 0 : Time.time + wait.seconds, PlayerLoop.frame));
 			}
 		}
 
 		internal void RunCoroutines () {
-			foreach (KeyValuePair<IEnumerator, float> r in routines.ToArray ()) {
-				if (Time.time >= r.Value) {
+			foreach (Tuple<IEnumerator, float, int> r in routines.ToArray ()) {
+				if (PlayerLoop.frame > r.Item3 && Time.time >= r.Item2) {
 					routines.Remove (r);
-					Resume (r.Key);
+					Resume (r.Item1);
 				}
 			}
 		}
@@ -151,8 +151,10 @@ namespace UnityEngine {
 		public static readonly List<GameObject> objects = new List<GameObject> ();
 		// Builds the named scene's objects, as the editor's scenes hold them.
 		public static Action<string> buildScene;
+		internal static int frame;
 
 		public static void Step () {
+			frame++;
 			Each (b => { if (!b.awoken) { b.awoken = true; b.Call ("Awake", null); } });
 			Each (b => { if (b.awoken && !b.started) { b.started = true; b.Call ("Start", null); } });
 			Each (b => b.Call ("Update", null));
