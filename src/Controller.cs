@@ -267,7 +267,7 @@ public class Controller : MonoBehaviour {
 	void CreateDoor(GameObject left, GameObject right){
 		minRandom = -3;
 		maxRandom = 0;
-		if ((passDoor - 1 + doorNum) % doorNum % 6 == 0) {
+		if (((passDoor - 1 + doorNum) % doorNum + 4) % 6 == 0) {
 			minRandom = -2.5f;
 			maxRandom = 0f;
 		}
