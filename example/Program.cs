@@ -152,10 +152,10 @@ public static class Example {
 			rabbitAnimation ["Rabbit_Roll"].length = 1;
 			Make ("Target", rabbit).transform.localPosition = new Vector3 (0, 1, 0);
 			Controller controller = rabbit.AddComponent<Controller> ();
-			controller.leftPrefab = new[] { Prefab ("FrontPlaneLeft"), Prefab ("FrontPlaneLeft"), Prefab ("FrontPlaneLeft") };
-			controller.rightPrefab = new[] { Prefab ("FrontPlaneRight"), Prefab ("FrontPlaneRight"), Prefab ("FrontPlaneRight") };
-			controller.leftWallPrefab = Prefab ("LeftWall");
-			controller.rightWallPrefab = Prefab ("RightWall");
+			controller.leftPrefab = new[] { Prefab ("FrontPlaneLeft", 1), Prefab ("FrontPlaneLeft", 2), Prefab ("FrontPlaneLeft", 3) };
+			controller.rightPrefab = new[] { Prefab ("FrontPlaneRight", 1), Prefab ("FrontPlaneRight", 2), Prefab ("FrontPlaneRight", 3) };
+			controller.leftWallPrefab = Prefab ("LeftWall", 1);
+			controller.rightWallPrefab = Prefab ("RightWall", 1);
 			GameObject score = Make ("ScorePanel", null);
 			score.AddComponent<UILabel> ();
 			score.AddComponent<ScoreController> ();
@@ -209,8 +209,10 @@ public static class Example {
 		return g;
 	}
 
-	private static GameObject Prefab (string name) {
+	// The door prefabs differ in width.
+	private static GameObject Prefab (string name, float width) {
 		GameObject prefab = Make (name, null);
+		prefab.transform.localScale = new Vector3 (width, 1, 1);
 		prefab.SetActive (false);
 		return prefab;
 	}

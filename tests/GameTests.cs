@@ -124,6 +124,7 @@ public class GameTests {
 			Assert.Equal (625 - spacing * (i + 1) * Mathf.Tan (30 * Mathf.Deg2Rad), door.y, 3);
 			Assert.InRange (door.x, i % 6 == 2 ? -2.5f : -3f, 0f);
 			Assert.Equal (i % 6 == 2 ? 3.8f : 3f, right [i].transform.position.x - door.x, 3);
+			Assert.Equal (new float[] { i % 6 == 2 ? 3 : 1 + i % 2, i % 6 == 5 ? 3 : 1 + i % 2 }, new[] { left [i].transform.localScale.x, right [i].transform.localScale.x });
 		}
 	}
 
