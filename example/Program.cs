@@ -24,7 +24,7 @@ public static class Example {
 		Boot ();
 		CBBinding.impressionVisible = false;
 		Tap (Screen.width / 2, Screen.height / 2);
-		Console.WriteLine ("Run: banners " + string.Join (", ", SkiTo (meters)) + "; score panel " + Label ("ScorePanel") + "; crash");
+		Console.WriteLine ("Run: banners " + string.Join (", ", SkiTo (meters).DefaultIfEmpty ("none")) + "; score panel " + Label ("ScorePanel") + "; crash");
 		Crash ();
 		while (Application.loadedLevelName != "GameOverScene") {
 			PlayerLoop.Step ();

@@ -472,7 +472,7 @@ namespace UnityEngine {
 		}
 	}
 
-	public enum RuntimePlatform { OSXEditor, WindowsPlayer, LinuxPlayer, IPhonePlayer, Android }
+	public enum RuntimePlatform { OSXEditor, IPhonePlayer, Android }
 
 	public enum SystemLanguage { Arabic, Chinese, English, French, German, Italian, Japanese, Korean, Portuguese, Russian, Spanish, Unknown }
 

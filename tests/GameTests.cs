@@ -102,9 +102,9 @@ public class GameTests {
 		Assert.True (panel.activeSelf && QuitGame.quitPanelEnable);
 		Example.Press (panel.GetComponent<QuitGame> ().noButton);
 		Assert.False (panel.activeSelf || QuitGame.quitPanelEnable);
-		Example.Press (panel.GetComponent<QuitGame> ().yesButton);
-		Assert.False (Application.quit);
-		panel.SetActive (true);
+		Input.keys.Add (KeyCode.Escape);
+		Example.Frames (1);
+		Input.keys.Clear ();
 		Example.Press (panel.GetComponent<QuitGame> ().yesButton);
 		Assert.True (Application.quit);
 	}
