@@ -10,7 +10,6 @@ public class AdMobManager : MonoBehaviour {
 
 	public int deviceVersion = Environment.OSVersion.Version.Major;
 	public bool bannerVisible;
-	public int refreshes;
 
 	// Like AchievementManager, one instance is kept across scenes.
 	void Awake () {
@@ -22,8 +21,8 @@ public class AdMobManager : MonoBehaviour {
 		}
 	}
 
+	// No ad network is reached, so there is no new ad to load.
 	public void refresh () {
-		refreshes++;
 	}
 
 	public void show () {

@@ -214,7 +214,7 @@ namespace UnityEngine {
 
 	public class Animation : Component {
 		public string clip;
-		public string playing;
+		private string playing;
 		private Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState> ();
 
 		public AnimationState this [string name] {
