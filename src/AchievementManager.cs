@@ -133,7 +133,7 @@ public class AchievementManager : MonoBehaviour {
 		if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
 			filePath = Application.persistentDataPath + "/data1.dat";
 		}
-		else if( Application.platform == RuntimePlatform.OSXEditor ) {
+		else {
 			filePath = Application.dataPath + "/data1.dat";
 		}
 		FileInfo fileInfo = new FileInfo(filePath);
