@@ -60,7 +60,7 @@ public class Controller : MonoBehaviour {
 	private Animation rabbit;
 	private bool isRolling = false;
 	
-	private float isTimeToMoveWall;
+	private float moveWallHeight;
 	private int moveWallNum = 0;
 	
 	private bool isPlayingMusic = false;
@@ -126,7 +126,7 @@ public class Controller : MonoBehaviour {
 		score = 0;
 		meters = 0;
 		best = ScoreController.GetBestScore ();
-		isTimeToMoveWall = 620.5333f;
+		moveWallHeight = 620.5333f;
 		moveWallNum = 0;
 		passDoor = 0;
 
@@ -201,12 +201,12 @@ public class Controller : MonoBehaviour {
 			
 			/* wall */
 			
-			if(this.gameObject.transform.position.y < isTimeToMoveWall){
+			if(this.gameObject.transform.position.y < moveWallHeight){
 				leftWalls[moveWallNum].transform.position = new Vector3(-4.1f,leftWalls[(moveWallNum - 1 + walls)% walls].transform.position.y - 2.125f,leftWalls[(moveWallNum - 1 + walls)% walls].transform.position.z + 4.25f * Mathf.Cos(0.5235988f));
 				rightWalls[moveWallNum].transform.position = new Vector3(4.1f,leftWalls[(moveWallNum - 1 + walls)% walls].transform.position.y - 2.125f,leftWalls[(moveWallNum - 1 + walls)% walls].transform.position.z + 4.25f * Mathf.Cos(0.5235988f));
 				moveWallNum++;
 				moveWallNum %= walls;
-				isTimeToMoveWall -= 2.125f;
+				moveWallHeight -= 2.125f;
 			}
 			// Touches on NGUI widgets do not steer, so the buttons stay usable during a run.
 			Vector3 touchPosition = new Vector3();
