@@ -45,7 +45,7 @@ public class GameOver : MonoBehaviour {
 		showNewBest = NewBestLabel.GetComponent<Animation> ();
 		UIEventListener.Get (replayButton).onClick = Replay;
 		UIEventListener.Get (homeButton).onClick = Home;
-		UIEventListener.Get (rankButton).onClick = ShowLeaderbord;
+		UIEventListener.Get (rankButton).onClick = ShowLeaderboard;
 
 		if (OptionManager.musicOn) {
 			gameOverMusic.Play();
@@ -129,7 +129,7 @@ public class GameOver : MonoBehaviour {
 		shake.Play ();
 	}
 
-	void ShowLeaderbord(GameObject button){
+	void ShowLeaderboard(GameObject button){
 		if (!Social.localUser.authenticated) {
 			Social.localUser.Authenticate ((bool success) => {
 				((PlayGamesPlatform)Social.Active).ShowLeaderboardUI("LEADERBOARD_ID");
